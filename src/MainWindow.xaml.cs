@@ -70,9 +70,9 @@ namespace NoTO
                     cnn.Close();
                 }
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
-                MessageBox.Show(ex.Message);
+                throw;
             }
         }
         public void SQL_RUN(string SQL, string CAT)
@@ -93,9 +93,9 @@ namespace NoTO
                     cnn.Close();
                 }
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
-                MessageBox.Show(ex.Message);
+                throw;
              }
         }
 
