@@ -24,9 +24,9 @@ namespace NoTO
                 SQL_RUN("SP_CONFIGURE 'CLR Enabled', 1", "SABA");
                 SQL_RUN("RECONFIGURE", "SABA");
                 SQL_RUN("ALTER DATABASE SABA SET EMERGENCY", "MASTER");
-                string b = AppDomain.CurrentDomain.BaseDirectory + "Saba_Data_log.Ldf";
-                File.Delete(b);
-                SQL_RUN("ALTER DATABASE SABA  REBUILD LOG ON (Name=SABA_log,filename='" + b.Replace("'", "''") + "') ", "MASTER");
+                string logFile = AppDomain.CurrentDomain.BaseDirectory + "Saba_Data_log.Ldf";
+                File.Delete(logFile);
+                SQL_RUN("ALTER DATABASE SABA  REBUILD LOG ON (Name=SABA_log,filename='" + logFile.Replace("'", "''") + "') ", "MASTER");
                 SQL_RUN(" ALTER DATABASE SABA SET ONLINE ", "MASTER");
                 SQL_RUN(" ALTER DATABASE SABA SET single_user", "MASTER");
                 SQL_RUN(" DBCC CHECKDB('SABA',repair_allow_data_loss)", "MASTER");
