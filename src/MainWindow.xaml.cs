@@ -42,8 +42,7 @@ namespace NoTO
         }
         public string Init_ConnectionSaba(string CAT)
         {
-            string result = "";
-            result = "Server = .\\IEBLS; Database= " + CAT + "; User Id=sa;Password=<password>;Persist Security Info=false;Integrated Security=false";
+            string result = "Server = .\\IEBLS; Database= " + CAT + "; User Id=sa;Password=<password>;Persist Security Info=false;Integrated Security=false";
             try
             {
                 return result;
